@@ -1,7 +1,7 @@
 /*
  * Extension helpers: StartJoinAbort starts a thread and defers to JoinAbort, which waits up to a
  * timeout and aborts on expiry; StdDev computes a sample standard deviation; FindParent climbs the
- * logical tree.
+ * logical tree, and GetLogicalChildCollection gathers the descendants of one type; push_back appends to a list.
  */
 using System;
 using System.Collections.Generic;
@@ -83,6 +83,35 @@ namespace ML
                 return parent;
             else
                 return FindParent<T>(parentObject);
+        }
+
+        /// <summary>
+        /// Every logical descendant of the parent that is of type T, depth first.
+        /// </summary>
+        public static List<T> GetLogicalChildCollection<T>(this DependencyObject parent) where T : DependencyObject
+        {
+            List<T> logicalCollection = new List<T>();
+            foreach (object child in LogicalTreeHelper.GetChildren(parent))
+            {
+                DependencyObject depChild = child as DependencyObject;
+                if (depChild != null)
+                {
+                    if (depChild is T)
+                    {
+                        logicalCollection.Add((T)depChild);
+                    }
+                    logicalCollection.AddRange(GetLogicalChildCollection<T>(depChild));
+                }
+            }
+            return logicalCollection;
+        }
+
+        /// <summary>
+        /// Appends an item, as the C++ vector call of that name does.
+        /// </summary>
+        public static void push_back(this List<UInt16> list, UInt16 item)
+        {
+            list.Add(item);
         }
     }
 }

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Text;
+using System.Threading;
 
 namespace ML
 {
@@ -23,6 +26,22 @@ namespace ML
         // ReSharper disable once InconsistentNaming
         public static void ArrayToFile<T>(String filename, IEnumerable<T> array, bool csv = false)
         {
+#if DEBUG
+            using (StreamWriter writer = new StreamWriter(filename, false))
+            {
+                if (csv)
+                {
+                    writer.WriteLine(string.Join(",", array));
+                }
+                else
+                {
+                    foreach (T item in array)
+                    {
+                        writer.WriteLine(item);
+                    }
+                }
+            }
+#endif
         }
 
 
@@ -59,6 +78,36 @@ namespace ML
         public static void LogProcessTime(string processStep, bool initialize = false, string suffix = "",
             int numberAttempts = 3)
         {
+#if DEBUG
+            lock (fileMonitor)
+            {
+                DateTime now = DateTime.Now;
+                if (initialize || initial == DateTime.MinValue)
+                {
+                    initial = now;
+                    previous = now;
+                    fileSuffix = suffix;
+                }
+
+                string line = string.Format(CultureInfo.InvariantCulture, "{0}, {1:0}, {2:0}", processStep,
+                    (now - previous).TotalMilliseconds, (now - initial).TotalMilliseconds);
+                previous = now;
+                string file = Path.GetFileNameWithoutExtension(fileName) + fileSuffix + Path.GetExtension(fileName);
+                for (int attempt = 1; attempt <= numberAttempts; attempt++)
+                {
+                    try
+                    {
+                        File.AppendAllText(file, line + Environment.NewLine);
+                        break;
+                    }
+                    catch (IOException)
+                    {
+                        // the file may be open elsewhere for a moment
+                        Thread.Sleep(10);
+                    }
+                }
+            }
+#endif
         }
         #endregion
     }

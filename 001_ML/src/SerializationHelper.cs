@@ -12,7 +12,7 @@ namespace ML
     {
         //Serialze from object to Xml
 
-        public static void Serialize(object obj, string fileName)
+        public static void Serialize(this object obj, string fileName)
         {
             using (StreamWriter rtr = new StreamWriter(GetFolderWithPath(fileName), false))
             {

@@ -1,5 +1,6 @@
 namespace IXRORA
 {
+    [System.Serializable]
     public class MainWindowModel : BaseCloneableBindable
     {
         private bool _useDefaultSettings = true;

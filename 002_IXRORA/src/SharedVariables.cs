@@ -52,7 +52,7 @@ namespace IXRORA
         /// messages[3] alone when additionalMessage is empty. If the integer is not a valid index
         /// into Enumerations.messages, the lookup throws before any field changes.
         /// </summary>
-        public void SetBoardMessages(BoardMessages boardMessage, string additionalMessage, bool isError, bool isDefaultMessage)
+        public void SetBoardMessages(BoardMessages boardMessage, string additionalMessage = "", bool isError = false, bool isDefaultMessage = false)
         {
             currentMessage = Enumerations.messages[(int)boardMessage] + additionalMessage;
             this.isError = isError;
@@ -66,7 +66,7 @@ namespace IXRORA
         /// <summary>
         /// Does the same as the overload above, but takes finished text and does no table lookup.
         /// </summary>
-        public void SetBoardMessages(string Message, bool isError, bool isDefaultMessage)
+        public void SetBoardMessages(string Message, bool isError = false, bool isDefaultMessage = false)
         {
             currentMessage = Message;
             this.isError = isError;
@@ -440,7 +440,6 @@ namespace IXRORA
         public string QSFP_tempReading = "";
         public string QSFP_tempReading_1 = "";
 
-        public Image QSFP_Monitor_Image;
         public bool QSFP_Monitor_status;
         public bool[] QSFP_Monitor_ModulePresent = new bool[MAX_CHANNELS];
         public bool[] QSFP_Monitor_gb_RateSelect = new bool[MAX_CHANNELS];

@@ -8,7 +8,7 @@ using ZedGraph;
 using Microsoft.Office.Interop.Word;
 using System.Windows.Forms.Integration;
 using System.IO;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using System.Reflection;
 using System.Threading;
 
@@ -221,11 +221,11 @@ namespace IXRORA.UC_UserControls
             }
             else if (isByModule)
             {
-                this.sharedVariables.wrapper.BERClearErrorCounters(this.SFP_ModuleIndex - 4);
+                this.sharedVariables.wrapper.BERClearErrorCounters(this.SFP_ModuleIndex);
             }
             else
             {
-                this.sharedVariables.wrapper.BERClearErrorCounters(this.SFP_ModuleIndex - 4);
+                this.sharedVariables.wrapper.BERClearErrorCounters(this.SFP_ModuleIndex);
             }
             tb_BER.Text = "";
             tb_timer.Text = "";

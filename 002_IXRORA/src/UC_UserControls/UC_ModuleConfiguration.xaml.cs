@@ -134,22 +134,22 @@ namespace IXRORA.UC_UserControls
 
                 regAddr = (ushort)AddressOffset.IXRORA_CTRL_REG0_4_ADDR;
                 regValue = 0;
-                sharedVariables.wrapper.AccessBoardRegister(BoardWrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref regValue);
+                sharedVariables.wrapper.AccessBoardRegister(Wrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref regValue);
                 sharedVariables.RS0[moduleIndex] = (regValue == 1);
 
                 regAddr = (ushort)AddressOffset.IXRORA_CTRL_REG0_5_ADDR;
                 regValue = 0;
-                sharedVariables.wrapper.AccessBoardRegister(BoardWrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref regValue);
+                sharedVariables.wrapper.AccessBoardRegister(Wrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref regValue);
                 sharedVariables.RS1[moduleIndex] = (regValue == 1);
 
                 regAddr = (ushort)AddressOffset.IXRORA_STATUS_1_CDR_LBW_ADDR;
                 regValue = 0;
-                sharedVariables.wrapper.AccessBoardRegister(BoardWrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref regValue);
+                sharedVariables.wrapper.AccessBoardRegister(Wrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref regValue);
 
                 // SFP Power
                 regAddr = (ushort)AddressOffset.IXRORA_POWER_0_SFP_POWER_CONTROL_ADDR;
                 ushort voltage = 0;
-                sharedVariables.wrapper.AccessBoardRegister(BoardWrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref voltage);
+                sharedVariables.wrapper.AccessBoardRegister(Wrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref voltage);
 
 
                 this.Dispatcher.Invoke(new Action(delegate

@@ -152,26 +152,26 @@ namespace IXRORA.UC_UserControls
                     {
                         regAddr = (ushort)AddressOffset.IXRORA_TX0_DISABLE_CONTROL_ADDR;
                         regValue = 0;
-                        sharedVariables.wrapper.AccessBoardRegister(BoardWrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref regValue);
+                        sharedVariables.wrapper.AccessBoardRegister(Wrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref regValue);
                         sharedVariables.TXDisable[moduleIndex] = (regValue == 1);
                         sharedVariables.msaManager.SFP_TXDISABLE(sharedVariables.TXDisable[moduleIndex], moduleIndex);
 
                         regAddr = (ushort)AddressOffset.IXRORA_CTRL_REG0_4_ADDR;
                         regValue = 0;
-                        sharedVariables.wrapper.AccessBoardRegister(BoardWrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref regValue);
+                        sharedVariables.wrapper.AccessBoardRegister(Wrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref regValue);
                         sharedVariables.RS0[moduleIndex] = (regValue == 1);
                         sharedVariables.msaManager.SFP_RS0(sharedVariables.RS0[moduleIndex], moduleIndex);
 
                         regAddr = (ushort)AddressOffset.IXRORA_CTRL_REG0_5_ADDR;
                         regValue = 0;
-                        sharedVariables.wrapper.AccessBoardRegister(BoardWrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref regValue);
+                        sharedVariables.wrapper.AccessBoardRegister(Wrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref regValue);
                         sharedVariables.RS1[moduleIndex] = (regValue == 1);
                         sharedVariables.msaManager.SFP_RS1(sharedVariables.RS1[moduleIndex], moduleIndex);
 
                         // SFP Power
                         regAddr = (ushort)AddressOffset.IXRORA_POWER_0_SFP_POWER_CONTROL_ADDR;
                         ushort voltage = 0;
-                        sharedVariables.wrapper.AccessBoardRegister(BoardWrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref voltage);
+                        sharedVariables.wrapper.AccessBoardRegister(Wrapper.READ_REGISTER, (ushort)moduleIndex, regAddr, ref voltage);
 
 
                         this.Dispatcher.Invoke(new Action(delegate

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using Microsoft.Win32;
+using ML;
 
 namespace IXRORA.UC_UserControls
 {
@@ -91,6 +92,8 @@ namespace IXRORA.UC_UserControls
                 sharedVariables.SFP_module_status[moduleIndex].VCC_Voltage = Value;
                 sharedVariables.msaManager.SFP_Get_temperature(moduleIndex, ref Value);
                 sharedVariables.SFP_module_status[moduleIndex].Temp = Value;
+                sharedVariables.SFP_module_status[moduleIndex].PartNumber = ReadIdentityText(40, 16);
+                sharedVariables.SFP_module_status[moduleIndex].SerialNumber = ReadIdentityText(68, 16);
                 if (sharedVariables.PowerUnit == 0)
                 {
                     sharedVariables.msaManager.SFP_Get_TX_Power(moduleIndex, ref Value);
@@ -141,6 +144,20 @@ namespace IXRORA.UC_UserControls
                 sharedVariables.SFP_module_status[moduleIndex].RXLowWarning = CheckPowerRXLowWarning(Data);
             }
             this.Dispatcher.Invoke((Action)(() => RefreshDisplay()));
+        }
+        /// <summary>
+        /// Reads length ASCII bytes of the module's identity (A0h) from start, trimmed (SFF-8472).
+        /// </summary>
+        private string ReadIdentityText(ushort start, int length)
+        {
+            UInt16 Data = 0;
+            char[] text = new char[length];
+            for (int i = 0; i < length; i++)
+            {
+                sharedVariables.msaManager.SFP_GetRegister((ushort)(start + i), moduleIndex, ref Data, SFPI2CAddress.FirstAddress);
+                text[i] = (char)Data;
+            }
+            return new string(text).Trim();
         }
         public void RefreshDisplay()
         {
