@@ -34,32 +34,34 @@ namespace ML
 
         public int ReadBoardID(string iP)
         {
+            int value = -1;
             System.Threading.Thread myThread =
                 new System.Threading.Thread(
                     () =>
                     {
-                        MultilaneFrameVariables.Board_Id = apiReadBoardID(iP);
+                        value = apiReadBoardID(iP);
                     }
                 );
 
             myThread.Start();
-            myThread.Join(3000);
+            MultilaneFrameVariables.Board_Id = myThread.Join(3000) ? value : -1;
 
             return MultilaneFrameVariables.Board_Id;
         }
 
         public int ReadModelNumber(string iP)
         {
+            int value = -1;
             System.Threading.Thread myThread =
                 new System.Threading.Thread(
                     () =>
                     {
-                        MultilaneFrameVariables.Board_Model_Number = apiReadModelNumber(iP);
+                        value = apiReadModelNumber(iP);
                     }
                 );
 
             myThread.Start();
-            myThread.Join(3000);
+            MultilaneFrameVariables.Board_Model_Number = myThread.Join(3000) ? value : -1;
 
             return MultilaneFrameVariables.Board_Model_Number;
         }

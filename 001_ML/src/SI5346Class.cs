@@ -321,7 +321,7 @@ namespace ML {
                                         diff = diff * 1E12m;
                                         diff = (UInt64)diff;
                                         diff = diff / 1E12m;
-                                        if (P3 == 17 && P1 == 83 && diff - Mfrac == 0) break;
+                                        if (diff - Mfrac == 0) break;
                                     }
                                     if (diff - Mfrac == 0) break;
                                 }
@@ -414,7 +414,7 @@ namespace ML {
                                         diff = diff * 1E16m;
                                         diff = (UInt64)diff;
                                         diff = diff / 1E16m;
-                                        if (P3 == 431 && P1 == 2075 && diff - M2frac == 0) break;
+                                        if (diff - M2frac == 0) break;
                                     }
                                     if (diff - M2frac == 0) break;
                                 }

@@ -58,7 +58,7 @@ namespace IXRORA
         {
             try
             {
-                double maxX = 0, maxY = 0;
+                double maxX = double.MinValue, maxY = double.MinValue;
                 areaIndex = 0;
                 double minX = double.MaxValue, minY = double.MaxValue; ;
                 double xdif, ydif;
@@ -123,6 +123,7 @@ namespace IXRORA
 
                 areaIndex = 0;
                 List<EyePoint> eyePoints = new List<EyePoint>();
+                areas.Clear();
                 areas.Add(eyePoints);
                 areas[0].Add(points[0, 0]);
                 points[0, 0].areaNumber = 0;
@@ -184,7 +185,7 @@ namespace IXRORA
 
                 bool frist = false;
                 //finding largest one area
-                for (int i = 0; i < areaIndex; i++)
+                for (int i = 0; i <= areaIndex; i++)
                 {
                     if (areas[i][0].IsOne == true)
                     {
@@ -444,7 +445,7 @@ namespace IXRORA
             int Berlevel = 0;
 
 
-            while (Math.Floor(BER) < 1)
+            while (BER > 0 && Math.Floor(BER) < 1)
             {
                 BER *= 10;
                 Berlevel++;

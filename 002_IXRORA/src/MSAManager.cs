@@ -218,8 +218,7 @@ namespace IXRORA
 
         public bool SFP_GetRegister(UInt16 Register, int module, ref  UInt16 Value, SFPI2CAddress SlaveAddress)
         {
-               wrapper.SFP_GetRegister(Register, module, ref  Value, (UInt16)SlaveAddress);
-               return true;
+               return wrapper.SFP_GetRegister(Register, module, ref  Value, (UInt16)SlaveAddress);
         }
 
         public bool SFP_SetRegister(UInt16 Register, int module, UInt16 Value, SFPI2CAddress SlaveAddress)
@@ -303,8 +302,8 @@ namespace IXRORA
         public bool SFP_Get_temperature(int Module, ref double Temp)
         {
             bool result = true;
-            // Temperature bytes at 0x60 (high) and 0x61 (low). The combined value is divided by
-            // 256, e.g. 0x19 and 0x00 give 6400 and Temp 25.
+            // Temperature bytes at 0x60 (high) and 0x61 (low). The combined value is signed and
+            // divided by 256, e.g. 0x19 and 0x00 give 6400 and Temp 25, 0xFF and 0x80 give -0.5.
             ushort address = 0x0060;
             UInt16 returnval = 0;
             ushort msbByte1, lsbByte2;
@@ -314,8 +313,8 @@ namespace IXRORA
             address++;
             result &= SFP_GetRegister(address, Module, ref returnval, SFPI2CAddress.SecondAddress);
             lsbByte2 = returnval;
-            tempTemp = lsbByte2 + (msbByte1 << 8);
-            Temp = (tempTemp) / 256;
+            tempTemp = (short)(lsbByte2 + (msbByte1 << 8));
+            Temp = (tempTemp) / 256.0;
             return result;
         }
 
@@ -435,9 +434,11 @@ namespace IXRORA
                 return false;
             }
 
-            // Parses the text as decimal, not hex; text that is not a number throws
-            // FormatException instead of returning false.
-            tempInt = Convert.ToInt32(textEntry);
+            // Parses the text as decimal, not hex; text that is not a number returns false.
+            if (!int.TryParse(textEntry, out tempInt))
+            {
+                return false;
+            }
             // Accepts 0 to 255 inclusive, the range of a one-byte register address.
             if (tempInt < 0 || tempInt > 0xFF)
             {
@@ -470,9 +471,9 @@ namespace IXRORA
         {
             for (int i = 0; i < str.Length; i++)
             {
-                // Any character whose code is below '0' or above 'f' becomes '0'. Replace changes
-                // every occurrence of that character, e.g. "x5" becomes "05".
-                if (str[i] < '0' || str[i] > 'f')
+                // Any character that is not a hex digit becomes '0'. Replace changes every
+                // occurrence of that character, e.g. "x5" becomes "05".
+                if (!Uri.IsHexDigit(str[i]))
                     str = str.Replace(str[i], '0');
             }
             return str;
@@ -633,7 +634,7 @@ namespace IXRORA
 
         public int ReadSquelch(int Module, int address)
         {
-            return GetRegister(Module, QSFPI2cPage.LowMemory, (UInt16)(byte)0);
+            return GetRegister(Module, QSFPI2cPage.LowMemory, (UInt16)(byte)address);
         }
 
         public void RxTxTempVccCheckBox(int Module, int Address, BITS bit, bool cbChecked)
@@ -712,8 +713,7 @@ namespace IXRORA
         {
 
             // Forces two characters and replaces stray characters before parsing as hex, e.g. "7"
-            // becomes "07", value 0x07. Characters between '9' and 'A' survive HexString, and then
-            // the parse throws.
+            // becomes "07", value 0x07.
             str = ReturnStringWithSpecificLength(str, 2);
             str = HexString(str);
             SetRegister(Module, QSFPI2cPage.LowMemory, (byte)Address, UInt16.Parse(str, System.Globalization.NumberStyles.HexNumber));
@@ -899,8 +899,9 @@ namespace IXRORA
 
         public string ReadxByte(int Module, int address, QSFPI2cPage page, int bytenumber)
         {
-            // Appends to the shared ReadString without clearing it first. The result is the first
-            // four characters of ReadString, and Substring throws if fewer than four exist.
+            // The result is the first four characters of ReadString, and Substring throws if
+            // fewer than four exist.
+            ReadString = "";
             for (int j = 0; j < bytenumber; j++)
             {
                 tempReadBuff1[j] = GetRegister(Module, page, (UInt16)(address + j));

@@ -64,6 +64,11 @@ namespace Tests.IXRORA
         {
             double value = 0;
             Assert.True(msa.SFP_Get_temperature(1, ref value)); Assert.Equal(26, value);
+            msa.SFP_SetRegister(0x60, 1, 0xFF, SFPI2CAddress.SecondAddress);
+            msa.SFP_SetRegister(0x61, 1, 0x80, SFPI2CAddress.SecondAddress);
+            msa.SFP_Get_temperature(1, ref value); Assert.Equal(-0.5, value);
+            msa.SFP_SetRegister(0x60, 1, 0x1A, SFPI2CAddress.SecondAddress);
+            msa.SFP_SetRegister(0x61, 1, 0x00, SFPI2CAddress.SecondAddress);
             Assert.True(msa.SFP_GetVCC(0, ref value)); Assert.Equal(3.3, value, 6);
             Assert.True(msa.SFP_Get_TX_Power(0, ref value)); Assert.Equal(0.5, value, 6);
             Assert.True(msa.SFP_Get_RX_Power(0, ref value)); Assert.Equal(0.4, value, 6);
@@ -71,6 +76,7 @@ namespace Tests.IXRORA
             Assert.All(new ushort[] { 0x70, 0x71, 0x74, 0x75 }, a => Assert.Equal(0, A2(0, a)));
             Assert.True(msa.IsModulePresent(1));
             Assert.False(msa.IsModulePresent(2));
+            Assert.False(msa.SFP_Get_temperature(2, ref value));
         }
 
         [Fact]
@@ -156,6 +162,9 @@ namespace Tests.IXRORA
             Assert.Equal(0x01, msa.GetRegister(0, 93));
             msa.SetRegister(0, 86, 0);
             msa.SetRegister(0, 93, 0);
+            string address = "255", text = "x1";
+            Assert.True(msa.VerifyAddress(ref address));
+            Assert.False(msa.VerifyAddress(ref text));
         }
 
         [Fact]
@@ -167,6 +176,8 @@ namespace Tests.IXRORA
             Assert.Equal("1310", msa.CenteredWavelength(0));
             Assert.Equal("10.3", msa.BitrateVal(0).Replace(',', '.'));
             Assert.Equal(25f, msa.TemperatureMeasurement(0));
+            Assert.Equal("1900", msa.ReadxByte(0, 22, QSFPI2cPage.LowMemory, 2));
+            Assert.Equal(0x19, msa.ReadSquelch(0, 22));
 
             msa.SetRegister(0, QSFPI2cPage.LowMemory, 128, 0x20);
             Assert.Equal(Identifier.RESERVED.ToString(), msa.ModuleID(0));
@@ -261,7 +272,13 @@ namespace Tests.IXRORA
             PointPairList points = new PointPairList(x, y, ber);
             List<int> removed = new List<int>();
             double shift = 0;
-            Assert.Equal(EyeVerticalOffset.Center, new EyeClass().ReadEye(0x103B, ref points, ref removed, ref shift));
+            EyeClass eyeClass = new EyeClass();
+            Assert.Equal(EyeVerticalOffset.Center, eyeClass.ReadEye(0x103B, ref points, ref removed, ref shift));
+            // A second scan on the same EyeClass finds the same
+            double firstShift = shift;
+            points = new PointPairList(x, y, ber);
+            Assert.Equal(EyeVerticalOffset.Center, eyeClass.ReadEye(0x103B, ref points, ref removed, ref shift));
+            Assert.Equal(firstShift, shift);
 
             Assert.True(OpenEyePoints(200) < OpenEyePoints(800));
             WriteBoard(0, AddressOffset.IXRORA_BERT_AMPLITUDE_ADDR, 500);
@@ -269,6 +286,26 @@ namespace Tests.IXRORA
             double[] bx = new double[33024], bber = new double[33024];
             Assert.True(wrapper.ReadBathtub(0, bx, bber));
             Assert.True(bber[64] < bber[10] && bber[10] < bber[0]);
+        }
+
+        static List<int> EyeRemoved(Func<int, int, bool> isError)
+        {
+            PointPairList points = new PointPairList();
+            for (int i = 0; i <= 75; i++)
+                for (int j = 0; j <= 25; j++)
+                    points.Add(i, j, isError(i, j) ? 1e-3 : 0);
+            List<int> removed = new List<int>();
+            double shift = 0;
+            new EyeClass().ReadEye(0x103B, ref points, ref removed, ref shift);
+            return removed;
+        }
+
+        [Fact]
+        public void EyeClassRemovesAStrayErrorIslandBesideTheLastNumberedArea_AndEndsWhenNoPointHasErrors()
+        {
+            Assert.True(System.Threading.Tasks.Task.Run(() => EyeRemoved((i, j) => false)).Wait(10000));
+            // The island in the first cell is area 0, the large error area is numbered last
+            Assert.Equal(new[] { 0, 1, 26, 27 }, EyeRemoved((i, j) => (i <= 1 && j <= 1) || (i >= 20 && j >= 10)).Distinct());
         }
 
         [Fact]

@@ -107,11 +107,11 @@ namespace IXRORA.UC_UserControls
 
                     for (int i = 0; i < this.sharedVariables.berRates.Length; i++)
                     {
-                        this.sharedVariables.TotalBits[i] = this.sharedVariables.lineRate[this.SFP_ModuleIndex] * 1e9 *
-                            (this.sharedVariables.timeSpentIns[this.SFP_ModuleIndex] / 1000);
+                        this.sharedVariables.TotalBits[i] = this.sharedVariables.lineRate[i] * 1e9 *
+                            (this.sharedVariables.timeSpentIns[i] / 1000);
                         this.sharedVariables.berValues[i] = 
                             (this.sharedVariables.monitorChannelBits_status[i].BertRX == false) ?
-                            double.NaN : this.sharedVariables.berErrorCount[this.SFP_ModuleIndex] / this.sharedVariables.TotalBits[i];
+                            double.NaN : this.sharedVariables.berErrorCount[i] / this.sharedVariables.TotalBits[i];
                     }
                 }
             }
@@ -260,9 +260,9 @@ namespace IXRORA.UC_UserControls
                     this.sharedVariables.diamondEyeWidth[this.SFP_ModuleIndex],
                     this.sharedVariables.diamondEyeHeight[this.SFP_ModuleIndex]));
             }
-            catch
+            catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -340,8 +340,8 @@ namespace IXRORA.UC_UserControls
                         FindAndReplace(myWordApp, "{RX_LOS}", "NO LOS");
                     }
 
-                    FindAndReplace(myWordApp, "{Line_Rate}", this.sharedVariables.lineRate[0].ToString());
-                    FindAndReplace(myWordApp, "{Clock_Value}", this.sharedVariables.clockOut[0].ToString());
+                    FindAndReplace(myWordApp, "{Line_Rate}", this.sharedVariables.lineRate[this.SFP_ModuleIndex].ToString());
+                    FindAndReplace(myWordApp, "{Clock_Value}", this.sharedVariables.clockOut[this.SFP_ModuleIndex].ToString());
 
                     if(sharedVariables.PowerUnit == 0)
                     {
@@ -586,6 +586,7 @@ namespace IXRORA.UC_UserControls
             Microsoft.Office.Interop.Word.Find findObject = app.ActiveWindow.Selection.Find;
             findObject.ClearFormatting();
             findObject.Replacement.ClearFormatting();
+            findObject.Replacement.Text = "";
             findObject.Forward = true;
             findObject.Wrap = Microsoft.Office.Interop.Word.WdFindWrap.wdFindContinue;
 

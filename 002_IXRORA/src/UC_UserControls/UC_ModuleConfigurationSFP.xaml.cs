@@ -186,8 +186,8 @@ namespace IXRORA.UC_UserControls
                             catch { }
                         }));
                     }
+                    sharedVariables.CheckModuleStatusModule[moduleIndex] = false;
                 });
-                sharedVariables.CheckModuleStatusModule[moduleIndex] = false;
 #pragma warning restore 4014
             }
         }

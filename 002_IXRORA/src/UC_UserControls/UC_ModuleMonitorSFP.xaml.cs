@@ -161,6 +161,8 @@ namespace IXRORA.UC_UserControls
         }
         public void RefreshDisplay()
         {
+            if (!sharedVariables.SFP_module_status[moduleIndex].ModulePresent)
+                RestControles();
             // Status
             l_ModulePresent.Fill = (sharedVariables.SFP_module_status[moduleIndex].ModulePresent) ? Enumerations.statusTrue : Enumerations.statusFalse;
             l_TxFault.Fill = (sharedVariables.SFP_module_status[moduleIndex].TxFault) ? Enumerations.statusFalse : Enumerations.statusNeutral;
