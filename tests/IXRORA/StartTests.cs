@@ -18,7 +18,7 @@ namespace Tests.IXRORA
         public void StartupUriNamesACompiledPage()
         {
             var program = typeof(Wrapper).Assembly;
-            string appXaml = Path.Combine(Path.GetDirectoryName(program.Location), "..", "..", "..", "..", "002_IXRORA", "src", "App.xaml");
+            string appXaml = Path.Combine(Path.GetDirectoryName(program.Location), "..", "..", "..", "..", "IXRORA", "App.xaml");
             string startupUri = XDocument.Load(appXaml).Root.Attribute("StartupUri").Value;
             // WPF resolves it against the application root and looks up the compiled page in lower case.
             string page = new Uri(new Uri("http://application/"), startupUri).AbsolutePath.TrimStart('/').ToLowerInvariant();
