@@ -263,7 +263,6 @@ namespace IXRORA
 
                 double ChangingTheSensorTobeZerotoAvoidYshit = 0;
                 double sumDensity = 0;
-                double avgDensity = 0;
 
 
                 List<double> avges = new List<double>();

@@ -109,19 +109,19 @@ namespace IXRORA
         {
             // The wrapper fills this through its ref argument; the cast below keeps only its low 8
             // bits, e.g. 0x01A5 becomes 0xA5.
-            ushort rressult = 0;
-            bool result = wrapper.QSFP_GetRegister(Module, Register, ref rressult);
-            return (byte)rressult;
+            ushort value = 0;
+            wrapper.QSFP_GetRegister(Module, Register, ref value);
+            return (byte)value;
         }
 
         public byte GetRegister(int Module, QSFPI2cPage Page, UInt16 Register)
         {
-            ushort rressult = 0;            
+            ushort value = 0;
             // Page selection must come before the read, or the byte comes from the previously
             // selected page.
             SetPage(Module, Page);
-            bool result = wrapper.QSFP_GetRegister(Module, Register, ref rressult);
-            return (byte)rressult;
+            wrapper.QSFP_GetRegister(Module, Register, ref value);
+            return (byte)value;
         }
 
         public bool QSFP_Block_Read(int Module, QSFPI2cPage Page, byte length, byte address, ref byte[] tempReadBuff1)
@@ -134,7 +134,7 @@ namespace IXRORA
             // Because address is a byte, it wraps from 255 to 0.
             for (int i = 0; i < length; i++)
             {
-                tempReadBuff1[i] =(byte) GetRegister(Module, Page, address);
+                tempReadBuff1[i] = GetRegister(Module, Page, address);
                 address++;
             }
             return true;
@@ -402,7 +402,7 @@ namespace IXRORA
         public bool IsBitSet(int val, BITS bitToCheck)
         {
             // True only when every bit in the mask is set in val.
-            if ((int)(val & (byte)bitToCheck) == (byte)bitToCheck)
+            if ((val & (byte)bitToCheck) == (byte)bitToCheck)
             {
                 return true;
             }
@@ -491,9 +491,7 @@ namespace IXRORA
 
         public bool IsModulePresent(int Module)
         {
-            bool result = false;
-            result = SFP_MODPRS(Module);
-            return result;
+            return SFP_MODPRS(Module);
         }
 
         public bool IsModuleIntL(int Module)
@@ -589,7 +587,7 @@ namespace IXRORA
             for (int i = 0; i < (length); i++)
             {
                 // The address is cast to byte, so a read that runs past 255 wraps to 0.
-                tempReadBuff1[i] = GetRegister(Module, Page, (UInt16)(byte)address);
+                tempReadBuff1[i] = GetRegister(Module, Page, (byte)address);
                 address++;
             }
             lsb = tempReadBuff1[1];
@@ -634,7 +632,7 @@ namespace IXRORA
 
         public int ReadSquelch(int Module, int address)
         {
-            return GetRegister(Module, QSFPI2cPage.LowMemory, (UInt16)(byte)address);
+            return GetRegister(Module, QSFPI2cPage.LowMemory, (byte)address);
         }
 
         public void RxTxTempVccCheckBox(int Module, int Address, BITS bit, bool cbChecked)
@@ -728,7 +726,7 @@ namespace IXRORA
             tempReadBuff1 = new byte[32];
             for (int i = 0; i < (length); i++)
             {
-                tempReadBuff1[i] = GetRegister(Module, page, (UInt16)(byte)Address);
+                tempReadBuff1[i] = GetRegister(Module, page, (byte)Address);
                 Address++;
             }
 
@@ -748,9 +746,9 @@ namespace IXRORA
 
             ReadString = "";
             // Bytes 165 to 167 become six hex digits, e.g. 0x12, 0x34, 0x56 give "123456".
-            tempReadBuff1[0] = GetRegister(Module, QSFPI2cPage.LowMemory, (UInt16)165);
-            tempReadBuff1[1] = GetRegister(Module, QSFPI2cPage.LowMemory, (UInt16)166);
-            tempReadBuff1[2] = GetRegister(Module, QSFPI2cPage.LowMemory, (UInt16)167);
+            tempReadBuff1[0] = GetRegister(Module, QSFPI2cPage.LowMemory, 165);
+            tempReadBuff1[1] = GetRegister(Module, QSFPI2cPage.LowMemory, 166);
+            tempReadBuff1[2] = GetRegister(Module, QSFPI2cPage.LowMemory, 167);
 
             for (int j = 0; j < 3; j++)
             {
@@ -764,8 +762,8 @@ namespace IXRORA
             ReadString = "";
             // Two bytes form a big-endian value, and integer division by 20 drops the fraction:
             // 0x7A6C is 31340, which gives "1567".
-            tempReadBuff1[0] = GetRegister(Module, QSFPI2cPage.LowMemory, (UInt16)186); // 186 = 0xBA
-            tempReadBuff1[1] = GetRegister(Module, QSFPI2cPage.LowMemory, (UInt16)187);// 187 = 0xBB
+            tempReadBuff1[0] = GetRegister(Module, QSFPI2cPage.LowMemory, 186); // 186 = 0xBA
+            tempReadBuff1[1] = GetRegister(Module, QSFPI2cPage.LowMemory, 187);// 187 = 0xBB
 
             for (int j = 0; j < (2); j++)
             {
@@ -781,8 +779,8 @@ namespace IXRORA
             ReadString = "";
             // Same decoding as CenteredWavelength but divided by 200, e.g. 0x0BB8 is 3000, which
             // gives "15".
-            tempReadBuff1[0] = GetRegister(Module, QSFPI2cPage.LowMemory, (UInt16)188);
-            tempReadBuff1[1] = GetRegister(Module, QSFPI2cPage.LowMemory, (UInt16)189);
+            tempReadBuff1[0] = GetRegister(Module, QSFPI2cPage.LowMemory, 188);
+            tempReadBuff1[1] = GetRegister(Module, QSFPI2cPage.LowMemory, 189);
 
             for (int j = 0; j < (2); j++)
             {
@@ -893,7 +891,7 @@ namespace IXRORA
             tempInt = ReadAddress(Module, QSFPI2cPage.LowMemory, 140);
             // Byte 140 divided by 10, e.g. 103 gives "10.3"; the float text follows the current
             // culture.
-            tempFloat = (float)(tempInt / 10.0f);
+            tempFloat = tempInt / 10.0f;
             return tempFloat.ToString();
         }
 
@@ -912,37 +910,27 @@ namespace IXRORA
 
         public bool IsTxFault(int Module)
         {
-            bool result = false;
-            result = SFP_TXFAULT(Module);
-            return result;
+            return SFP_TXFAULT(Module);
         }
 
         public bool IsRxLos(int Module)
         {
-            bool result = false;
-            result = SFP_RXLOS(Module);
-            return result;
+            return SFP_RXLOS(Module);
         }
 
         public bool IsTxDisabled(int Module)
         {
-            bool result = false;
-            result = SFP_TXDISABLED(Module);
-            return result;
+            return SFP_TXDISABLED(Module);
         }
 
         public bool IsRS0High(int Module)
         {
-            bool result = false;
-            result = SFP_RS0HIGH(Module);
-            return result;
+            return SFP_RS0HIGH(Module);
         }
 
         public bool IsRS1High(int Module)
         {
-            bool result = false;
-            result = SFP_RS1HIGH(Module);
-            return result;
+            return SFP_RS1HIGH(Module);
         }
 
     }

@@ -169,10 +169,10 @@ namespace ML {
                     UInt16 channelId = MultilaneFrameVariables.Board_Id == (UInt16)BoardList.ATHOS_Neo ? chanIdx : (ushort)3;
                     AccessBoardRegister(1, channelId, 259, ref bitRateMbps);
                     if (clockMode == ClockMode.CDR_From_RX) {// cdr from rx
-                        UInt16 clockData = (UInt16)(2 * 9);
+                        UInt16 clockData = 2 * 9;
                         AccessBoardRegister(1, 0, 512, ref clockData);
                         AccessBoardRegister(0, 0, 513, ref clockData);
-                        clockData |= (UInt16)0x4000;
+                        clockData |= 0x4000;
                         AccessBoardRegister(1, 0, 513, ref clockData);
 
                         clockData = 0x2C + 1;
@@ -273,7 +273,7 @@ namespace ML {
                 while (Fin_Bert / 2 > P || Fin_Bert * 1E3m / 8 < P) {
                     P++;
                 }
-                Md2 = (decimal)Fin_Bert / (decimal)P;
+                Md2 = Fin_Bert / P;
                 Mfrac = Mb / Md2;
                 P--;
                 while (true) {
@@ -300,7 +300,7 @@ namespace ML {
                             ulong P1 = 0;
                             ulong P3 = 0;
                             Mn = (UInt64)dec2frac(Mfrac);
-                            P1 = (UInt64)((decimal)Mn / Mfrac);
+                            P1 = (UInt64)(Mn / Mfrac);
                             ulong P2Exp = (UInt64)1 << 31;
                             byte Expo2 = 0;
                             Md = P1 * P2Exp;
@@ -338,7 +338,7 @@ namespace ML {
                         /// Only integer values were used above, so the ideal values can be forced
                         if (specialCase == 1) {
                             Md = (ulong)1 << 31;
-                            Mn = (UInt64)Mfrac * (UInt64)Md;
+                            Mn = (UInt64)Mfrac * Md;
                         }
 
                         Mfrac = Mb / Md2;
@@ -366,7 +366,7 @@ namespace ML {
                 while (Fin_DSO / 2 > P2 || Fin_DSO * 1E3m / 8 < P2) {
                     P2++;
                 }
-                Md2_DSO = (decimal)Fin_DSO / (decimal)P2;
+                Md2_DSO = Fin_DSO / P2;
                 M2frac = N2dso / Md2_DSO;
                 P2--;
                 while (true) {
@@ -394,7 +394,7 @@ namespace ML {
                             ulong P1 = 0;
                             ulong P3 = 0;
                             M2n = (UInt64)dec2frac(M2frac);
-                            P1 = (UInt64)((decimal)M2n / M2frac);
+                            P1 = (UInt64)(M2n / M2frac);
                             ulong Exp2 = (ulong) 1 << 31;
                             byte Expo2 = 0;
                             M2d = P1 * Exp2;
@@ -430,7 +430,7 @@ namespace ML {
                         }
                         if (specialCase == 1) {
                             M2d = 1u << 31;
-                            M2n = (UInt64)M2frac * (UInt64)M2d;
+                            M2n = (UInt64)M2frac * M2d;
                         }
 
                         M2frac = N2dso / Md2_DSO;

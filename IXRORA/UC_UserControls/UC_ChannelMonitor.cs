@@ -600,7 +600,6 @@ namespace IXRORA.UC_UserControls
             {
                 Range matchedRange = doc.Range(range.End - keyword.Length, range.End);
                 matchedRange.Select();
-                var selected = app.Selection;
                 selection.Find.Execute(Replace: Microsoft.Office.Interop.Word.WdReplace.wdReplaceOne);
                 selection.Range.Select();
 

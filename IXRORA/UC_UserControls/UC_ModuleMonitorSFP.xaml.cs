@@ -143,7 +143,7 @@ namespace IXRORA.UC_UserControls
                 sharedVariables.SFP_module_status[moduleIndex].RXHighWarning = CheckPowerRXHighWarning(Data);
                 sharedVariables.SFP_module_status[moduleIndex].RXLowWarning = CheckPowerRXLowWarning(Data);
             }
-            this.Dispatcher.Invoke((Action)(() => RefreshDisplay()));
+            this.Dispatcher.Invoke(() => RefreshDisplay());
         }
         /// <summary>
         /// Reads length ASCII bytes of the module's identity (A0h) from start, trimmed (SFF-8472).
