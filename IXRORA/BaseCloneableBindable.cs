@@ -14,44 +14,18 @@ namespace IXRORA
         /// property changed events for views viewmodels
         /// is not seriazable since is has to do with the gui. so that it is null when loaded
         /// </summary>
-        [NonSerialized]
-        private PropertyChangedEventHandler _PropertyChanged = null;
-        public event PropertyChangedEventHandler PropertyChanged
-        {
-            add
-            {
-                PropertyChangedEventHandler handler = _PropertyChanged;
-                PropertyChangedEventHandler handler2;
+        [field: NonSerialized]
+        public event PropertyChangedEventHandler PropertyChanged;
 
-                do
-                {
-                    handler2 = handler;
-                    PropertyChangedEventHandler handler3 = (PropertyChangedEventHandler)Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this._PropertyChanged, handler3, handler2);
-                } while (handler != handler2);
-            }
-            remove
-            {
-                PropertyChangedEventHandler handler = _PropertyChanged;
-                PropertyChangedEventHandler handler2;
-
-                do
-                {
-                    handler2 = handler;
-                    PropertyChangedEventHandler handler3 = (PropertyChangedEventHandler)Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange<PropertyChangedEventHandler>(ref this._PropertyChanged, handler3, handler2);
-                } while (handler != handler2);
-            }
-        }
         /// <summary>
         /// to be called to rise the event from the inherith class
         /// </summary>
         /// <param name="propertyName"></param>
         protected void OnPropertyChanged(string propertyName)
         {
-            if (_PropertyChanged != null)
+            if (PropertyChanged != null)
             {
-                _PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
         }
 
