@@ -13,8 +13,8 @@ namespace IXRORA
     public partial class Wrapper
     {
         const string dllPath = "lib\\x64\\IXRORA-API.dll";
-        /// <summary>Channel number logged for calls that act on every channel.</summary>
-        const int AllChannels = 20;
+        /// <summary>Channel number of the calls that act on every channel.</summary>
+        public const int AllChannels = 20;
         public const ushort READ_REGISTER = 0;
 
         public static bool IsLoggingAPICalls { get; set; }

@@ -217,7 +217,7 @@ namespace IXRORA.UC_UserControls
             bool isByModule = cbBERMode.Text.ToLower().Contains("module") || cbBERMode.Text.ToLower().Contains("qsfp");
             if (isAllChans)
             {
-                this.sharedVariables.wrapper.BERClearErrorCounters(20);
+                this.sharedVariables.wrapper.BERClearErrorCounters(Wrapper.AllChannels);
             }
             else if (isByModule)
             {

@@ -76,7 +76,7 @@ namespace IXRORA.UC_UserControls
                 sharedVariables.SetBoardMessages(BoardMessages.ErrorConnection, "", true, false);
                 return;
             }
-            UInt16 Temp = 0;
+            UInt16 Register = 0;
             UInt16 Data = 0;
             sharedVariables.SFP_module_status[moduleIndex].ModulePresent = sharedVariables.msaManager.IsModulePresent(moduleIndex);
             sharedVariables.SFP_module_status[moduleIndex].TxFault = sharedVariables.msaManager.IsTxFault(moduleIndex);
@@ -111,8 +111,8 @@ namespace IXRORA.UC_UserControls
                 sharedVariables.msaManager.SFP_Get_bias_Curr(moduleIndex, ref Value);
                 sharedVariables.SFP_module_status[moduleIndex].TX_Ibias = Value;
 
-                Temp = 0x70;
-                sharedVariables.msaManager.SFP_GetRegister(Temp, moduleIndex, ref Data, SFPI2CAddress.SecondAddress);
+                Register = 0x70;
+                sharedVariables.msaManager.SFP_GetRegister(Register, moduleIndex, ref Data, SFPI2CAddress.SecondAddress);
                 sharedVariables.SFP_module_status[moduleIndex].TempHighAlarm = CheckTempHighAlarm(Data);
                 sharedVariables.SFP_module_status[moduleIndex].TempLowAlarm = CheckTempLowAlarm(Data);
                 sharedVariables.SFP_module_status[moduleIndex].VCCHighAlarm = CheckVCCHighAlarm(Data);
@@ -122,13 +122,13 @@ namespace IXRORA.UC_UserControls
                 sharedVariables.SFP_module_status[moduleIndex].IbiasHighAlarm = CheckIbiasHighAlarm(Data);
                 sharedVariables.SFP_module_status[moduleIndex].IbiasLowAlarm = CheckIbiasLowAlarm(Data);
 
-                Temp = 0x71;
-                sharedVariables.msaManager.SFP_GetRegister(Temp, moduleIndex, ref Data, SFPI2CAddress.SecondAddress);
+                Register = 0x71;
+                sharedVariables.msaManager.SFP_GetRegister(Register, moduleIndex, ref Data, SFPI2CAddress.SecondAddress);
                 sharedVariables.SFP_module_status[moduleIndex].RXHighAlarm = CheckPowerRXHighAlarm(Data);
                 sharedVariables.SFP_module_status[moduleIndex].RXLowAlarm = CheckPowerRXLowAlarm(Data);
 
-                Temp = 0x74;
-                sharedVariables.msaManager.SFP_GetRegister(Temp, moduleIndex, ref Data, SFPI2CAddress.SecondAddress);
+                Register = 0x74;
+                sharedVariables.msaManager.SFP_GetRegister(Register, moduleIndex, ref Data, SFPI2CAddress.SecondAddress);
                 sharedVariables.SFP_module_status[moduleIndex].TempHighWarning = CheckTempHighWarning(Data);
                 sharedVariables.SFP_module_status[moduleIndex].TempLowWarning = CheckTempLowWarning(Data);
                 sharedVariables.SFP_module_status[moduleIndex].VCCHighWarning = CheckVCCHighWarning(Data);
@@ -138,8 +138,8 @@ namespace IXRORA.UC_UserControls
                 sharedVariables.SFP_module_status[moduleIndex].IbiasHighWarning = CheckIbiasHighWarning(Data);
                 sharedVariables.SFP_module_status[moduleIndex].IbiasLowWarning = CheckIbiasLowWarning(Data);
 
-                Temp = 0x75;
-                sharedVariables.msaManager.SFP_GetRegister(Temp, moduleIndex, ref Data, SFPI2CAddress.SecondAddress);
+                Register = 0x75;
+                sharedVariables.msaManager.SFP_GetRegister(Register, moduleIndex, ref Data, SFPI2CAddress.SecondAddress);
                 sharedVariables.SFP_module_status[moduleIndex].RXHighWarning = CheckPowerRXHighWarning(Data);
                 sharedVariables.SFP_module_status[moduleIndex].RXLowWarning = CheckPowerRXLowWarning(Data);
             }
